@@ -144,9 +144,9 @@ public class NoteEventUI : PopupUI {
 
     //Nhận thưởng bình thường
     void BtnClaim_Click() {
-        for (int i = lastEarn + 1; i < currEarn; i++) {
+        for (int i = lastEarn + 1; i <= currEarn; i++) {
             int n = i - 1;
-            for (int j = 0; j < data[n].Count; j++) {
+            for (int j = 1; j < data[n].Count; j++) {
                 Currency earnType = (Currency)System.Enum.Parse(typeof(Currency), data[n][j].GetField("earnType").str);
                 string earn = string.Empty;
                 if (earnType == Currency.SONG) {
@@ -173,9 +173,9 @@ public class NoteEventUI : PopupUI {
     }
 
     void BtnDoubleRewards_Click() {
-        for (int i = lastEarn + 1; i < currEarn; i++) {
+        for (int i = lastEarn + 1; i <= currEarn; i++) {
             int n = i - 1;
-            for (int j = 0; j < data[n].Count; j++) {
+            for (int j = 1; j < data[n].Count; j++) {
                 Currency earnType = (Currency)System.Enum.Parse(typeof(Currency), data[n][j].GetField("earnType").str);
                 string earn = string.Empty;
                 if (earnType == Currency.SONG) {

@@ -1,0 +1,4 @@
+public class AchievementItem
+{
+    public int Earn;
+}

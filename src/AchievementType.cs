@@ -1,0 +1,13 @@
+public enum AchievementType
+{
+    LOAD_HOME_IN_DAY,
+    LOGIN_DAY,
+    SONG_START,
+    PLAY_COUNT,
+    GET_SCORE,
+    ACTIVE_CHALLENGE,
+    NOTE_EVENT_EARN,
+    UNLOCK_SONG_BY_GOLD,
+    UNLOCK_SONG_BY_DIAMOND,
+    RATE_FIVE_STAR
+}

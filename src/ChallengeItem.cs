@@ -1,0 +1,6 @@
+public class ChallengeItem
+{
+    public string Path;
+    public int Cap;
+    public int Earn;
+}

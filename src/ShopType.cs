@@ -1,0 +1,6 @@
+public enum ShopType
+{
+    NONE = 0,
+    FREE,
+    TREASURE
+}

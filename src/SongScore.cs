@@ -1,0 +1,5 @@
+public class SongScore
+{
+    public string Path;
+    public int Star;
+}

@@ -1,0 +1,5 @@
+public enum SoundKey
+{
+    CLICK,
+    BUY
+}

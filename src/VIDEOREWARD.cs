@@ -1,0 +1,5 @@
+public enum VIDEOREWARD
+{
+    TRYPLAY,
+    UNLOCK_SONG
+}
