@@ -53,7 +53,12 @@ public static class Program
                     button.onClick.Invoke();
                 break;
             case "scroll":
-                ScrollRect scroll = Active().Select(t => t.GetComponent<ScrollRect>()).First(s => s != null);
+                ScrollRect scroll = Active().Select(t => t.GetComponent<ScrollRect>()).FirstOrDefault(s => s != null);
+                if (scroll == null)
+                {
+                    Console.WriteLine("No song list here");
+                    break;
+                }
                 scroll.content.localPosition = new Vector3(scroll.content.localPosition.x, float.Parse(arg, CultureInfo.InvariantCulture));
                 scroll.onValueChanged.Invoke(new Vector2(0, scroll.content.localPosition.y));
                 break;
@@ -294,7 +299,7 @@ public static class Program
         home.btnPlay = Btn(screen, "BtnPlay");
         home.btnLetgo = Btn(screen, "BtnLetgo");
         home.lastSongName = Add<Text>(screen, "LastSongName");
-        home.btnChallenge = Btn(screen, "BtnChallenge");
+        home.btnChallenge = Btn(screen, "BtnChallenge", false);
         home.btnNoteEvent = Btn(screen, "BtnNoteEvent", false);
         home.btnSale = Btn(screen, "BtnSale", false);
         home.lbSaleTime = Add<Text>(home.btnSale.transform, "Time");

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -17,13 +19,8 @@ public class AchievementUI : PopupUI {
     public void Init() {
         SettingWindow();
 
-        string waiting = string.Empty;
-        foreach (int achievementID in PlayerData.Instance.UnlockedAchievement) {
-            if (!PlayerData.Instance.ReceivedAchievement.Contains(achievementID)) {
-                waiting += (waiting == string.Empty ? string.Empty : ", ") + achievementID;
-            }
-        }
-        window.Find("Waiting").gameObject.GetComponent<Text>().text = waiting;
+        List<int> received = PlayerData.Instance.ReceivedAchievement;
+        window.Find("Waiting").gameObject.GetComponent<Text>().text = string.Join(", ", PlayerData.Instance.UnlockedAchievement.Where(id => !received.Contains(id)));
 
         ShowPopup();
     }

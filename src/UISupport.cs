@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.U2D;
+using UnityEngine.UI;
 
 public class UISupport : MonoBehaviour
 {
@@ -55,9 +56,9 @@ public class UISupport : MonoBehaviour
 
     public void ShowCurrency()
     {
-        liveBar.Find("Value").gameObject.GetComponent<UnityEngine.UI.Text>().text = PlayerData.Instance.Live + "/" + RemoteCfg.GetInt(RemoteKey.MaxLive);
-        goldBar.Find("Value").gameObject.GetComponent<UnityEngine.UI.Text>().text = PlayerData.Instance.Gold.ToString();
-        diamondBar.Find("Value").gameObject.GetComponent<UnityEngine.UI.Text>().text = PlayerData.Instance.Diamond.ToString();
+        liveBar.Find("Value").gameObject.GetComponent<Text>().text = PlayerData.Instance.Live + "/" + RemoteCfg.GetInt(RemoteKey.MaxLive);
+        goldBar.Find("Value").gameObject.GetComponent<Text>().text = PlayerData.Instance.Gold.ToString();
+        diamondBar.Find("Value").gameObject.GetComponent<Text>().text = PlayerData.Instance.Diamond.ToString();
     }
 
     //a fresh copy of the named popup, sent "Init" after the delay
