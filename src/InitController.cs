@@ -14,6 +14,7 @@ public class InitController : MonoBehaviour
     void Start()
     {
         UISupport.Instance.ShowCurrency();
+        GSetting.IsActiveFacebook = RemoteCfg.GetBool(RemoteKey.ActiveFacebook);
 
         GSetting.ListGlobalSale.Clear();
         JSONObject globalSale = new JSONObject(RemoteCfg.GetString(RemoteKey.GlobalSale));

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-//the defaults the game ships; there is no remote-config server here
+//what the remote-config service sent, else the defaults the game ships
 public static class RemoteCfg
 {
     public static readonly Dictionary<RemoteKey, string> Defaults = new Dictionary<RemoteKey, string>
@@ -17,6 +17,7 @@ public static class RemoteCfg
         { RemoteKey.ChallengeAutoShow, "true" },
         { RemoteKey.ActiveTryPlay, "true" },
         { RemoteKey.ActiveDirectContinue, "false" },
+        { RemoteKey.ActiveFacebook, "false" },
         { RemoteKey.NoteEvent, @"[
             {""count"": 10, ""gold"": {""earnType"": ""GOLD"", ""earn"": 100}, ""diamond"": {""earnType"": ""DIAMOND"", ""earn"": 5}},
             {""count"": 20, ""live"": {""earnType"": ""LIVE"", ""earn"": 2}, ""song"": {""earnType"": ""SONG"", ""earn"": ""Note_Event_Song.mp3""}},
@@ -32,16 +33,17 @@ public static class RemoteCfg
 
     public static string GetString(RemoteKey key)
     {
-        return Defaults[key];
+        string sent;
+        return RemoteConfig.TryGetValue(key.ToString(), out sent) ? sent : Defaults[key];
     }
 
     public static int GetInt(RemoteKey key)
     {
-        return int.Parse(Defaults[key]);
+        return int.Parse(GetString(key));
     }
 
     public static bool GetBool(RemoteKey key)
     {
-        return bool.Parse(Defaults[key]);
+        return bool.Parse(GetString(key));
     }
 }

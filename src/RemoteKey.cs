@@ -11,6 +11,7 @@ public enum RemoteKey
     ChallengeAutoShow,
     ActiveTryPlay,
     ActiveDirectContinue,
+    ActiveFacebook,
     NoteEvent,
     GlobalSale,
     SpecialOffer

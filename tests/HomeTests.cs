@@ -114,7 +114,7 @@ public class HomeTests : GameTest
     [Fact]
     public void WithFacebookOnAndNobodySignedInTheFirstItemIsTheSignIn()
     {
-        GSetting.IsActiveFacebook = true;
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "remoteconfig.txt"), "ActiveFacebook=true\n");
 
         StartGame();
 
@@ -372,8 +372,7 @@ public class HomeTests : GameTest
     [Fact]
     public void ANewerVersionShowsForceUpdateOnce()
     {
-        RemoteCfg.Defaults[RemoteKey.LastVersion] = "2.0";
-        RemoteCfg.Defaults[RemoteKey.ForceUpdate] = "1";
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "remoteconfig.txt"), "LastVersion=2.0\nForceUpdate=1\n");
         StartGame();
         Assert.Equal(1, CountUnderUISupport("ForceUpdate"));
 
