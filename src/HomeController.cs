@@ -263,7 +263,6 @@ public class HomeController : MonoBehaviour
         else
         {
             AchievementData.Instance.SetCanShow(false);
-            PlayerData.Instance.SetIntValue("PlayerLive", PlayerData.Instance.Live - 1);
             PlaySong(songPath);
         }
     }

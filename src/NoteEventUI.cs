@@ -50,8 +50,6 @@ public class NoteEventUI : PopupUI {
         #endregion
 
         //TEST
-        AchievementData.SetInt(AchievementType.NOTE_EVENT_EARN, 0);
-
         currNote = 22;
         lastEarn = AchievementData.GetInt(AchievementType.NOTE_EVENT_EARN);
 
@@ -182,7 +180,7 @@ public class NoteEventUI : PopupUI {
                     earn = data[n][j].GetField("earn").str;
                 }
                 else {
-                    earn = ((int)data[n][j].GetField("earn").f).ToString();
+                    earn = ((int)data[n][j].GetField("earn").f * 2).ToString();
                 }
                 Reward(earnType, earn, FlatEffect.WorldToAnimationPos(UISupport.Instance.uiCamera.WorldToScreenPoint(rewards[n].position)));
             }

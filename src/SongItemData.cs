@@ -52,7 +52,8 @@ public class SongItemData : MonoBehaviour
                                 string[] tmp = line.Split(',');
 
                                 Song song = new Song(tmp);
-                                GSetting.ListSong.Add(song);
+                                if (!PlayerData.Instance.UnlockedEventSong.Contains(song.Path))
+                                    GSetting.ListSong.Add(song);
                             }
                         }
                         else break;

@@ -17,6 +17,8 @@ public class DataTests : GameTest
     public void SavedSongsLoadBackTheSame()
     {
         StartGame();
+        PlayerData.Instance.UnlockEventSong("Event_Song.mp3");
+        GSetting.ListSong.Insert(0, new Song { Path = "Event_Song.mp3", Name = "Event Song" });
         GSetting.ListSong[3].Volume = 0.75f;
         GSetting.ListSong[4].TryPlay = false;
         string saved = AllFields(GSetting.ListSong);

@@ -150,6 +150,18 @@ public class HomeTests : GameTest
     }
 
     [Fact]
+    public void PlayingASongWithoutSpendingALifeKeepsTheLives()
+    {
+        HomeController home = StartGame();
+
+        home.PlaySong("Jingle_Bells.mp3", false);
+        Engine.Step(Program.FrameTime);
+
+        Assert.Equal(5, PlayerData.Instance.Live);
+        Assert.True(GameController.Instance);
+    }
+
+    [Fact]
     public void LetsGoPlaysTheLastSong()
     {
         PlayerData.Instance.SetLastSongId("Canon_In_D.mp3");

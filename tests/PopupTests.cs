@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class PopupTests : GameTest
@@ -50,9 +52,9 @@ public class PopupTests : GameTest
     }
 
     [Theory]
-    [InlineData("BtnClaim")]
-    [InlineData("BtnDoubleRewards")]
-    public void ClaimingTheNoteEventPaysEveryStepReachedAndCloses(string button)
+    [InlineData("BtnClaim", 1)]
+    [InlineData("BtnDoubleRewards", 2)]
+    public void ClaimingTheNoteEventPaysEveryStepReachedOnceAndCloses(string button, int times)
     {
         StartGame();
         Program.Wait(0.6f);
@@ -61,9 +63,9 @@ public class PopupTests : GameTest
 
         Click("NoteEventUI/Window/" + button);
 
-        Assert.Equal(100, PlayerData.Instance.Gold);
-        Assert.Equal(5, PlayerData.Instance.Diamond);
-        Assert.Equal(7, PlayerData.Instance.Live);
+        Assert.Equal(100 * times, PlayerData.Instance.Gold);
+        Assert.Equal(5 * times, PlayerData.Instance.Diamond);
+        Assert.Equal(5 + 2 * times, PlayerData.Instance.Live);
         Assert.Equal(2, AchievementData.GetInt(AchievementType.NOTE_EVENT_EARN));
         Assert.Equal("Note_Event_Song.mp3", GSetting.ListSong[0].Path);
         Assert.Contains("Note_Event_Song.mp3", PlayerData.Instance.UnlockedLevel);
@@ -72,7 +74,12 @@ public class PopupTests : GameTest
         Assert.Equal(1, CountUnderUISupport("UnlockEventSong"));
         Program.Wait(1.1f);
         Assert.Null(Find("NoteEventUI"));
-        Assert.Equal("100", TextOf("Header/Gold/Value"));
+        Assert.Equal((100 * times).ToString(), TextOf("Header/Gold/Value"));
+
+        Click("BtnNoteEvent");
+        Click("NoteEventUI/Window/BtnClaim");
+        Assert.Equal(100 * times, PlayerData.Instance.Gold);
+        Assert.Equal(1, GSetting.ListSong.Count(s => s.Path == "Note_Event_Song.mp3"));
     }
 
     [Theory]
@@ -180,6 +187,18 @@ public class PopupTests : GameTest
         Program.Command("back");
         Click("PauseGame/Window/BtnExit");
         Assert.True(Engine.quitRequested);
+    }
+
+    [Fact]
+    public void LoadingTheStartAgainKeepsOneUISupportSoTheBackKeyPausesOnce()
+    {
+        StartGame();
+        SceneManager.LoadScene("0.Init");
+
+        Program.Command("back");
+
+        Assert.Single(Engine.Roots.Where(r => r.name == "UISupport"));
+        Assert.Equal(1, CountUnderUISupport("PauseGame"));
     }
 
     [Fact]
