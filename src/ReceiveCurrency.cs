@@ -12,7 +12,7 @@ public class ReceiveCurrency : PopupUI {
     Transform liveBar, goldBar, diamondBar, transEarn1, transEarn2, transEffect;
     #endregion
 
-    public void Init(Currency earnType1, int earn1, int count1, Currency earnType2 = 0, int earn2 = 0, int count2 = 0) {
+    public void Init(Currency earnType1, int earn1, int count1, Currency earnType2 = Currency.NONE, int earn2 = 0, int count2 = 0) {
         if (instance == null) {
             instance = this;
         }
@@ -43,7 +43,7 @@ public class ReceiveCurrency : PopupUI {
         transEffect.SetScale(0);
 
         //Hiển thị option nhận thưởng
-        if (earnType2 == 0) { //Chỉ có một quà nhận
+        if (earnType2 == Currency.NONE) { //Chỉ có một quà nhận
             transEarn1.SetLocalPosition(new Vector3(0, -100, 0));
             transEarn2.gameObject.SetActive(false);
 
@@ -82,7 +82,7 @@ public class ReceiveCurrency : PopupUI {
         SoundManager.instance.Play(SoundKey.BUY);
 
         //Cộng tiền
-        if (earnType_2 == 0) { //Chỉ có một quà nhận
+        if (earnType_2 == Currency.NONE) { //Chỉ có một quà nhận
             Vector3 sourcePos_1 = FlatEffect.WorldToAnimationPos(UISupport.Instance.uiCamera.WorldToScreenPoint(transEarn1.Find("Icon").position));
             for (int i = 0; i < itemCount1; i++){
                 StartCoroutine(_LoadItem(i * 0.1f, sourcePos_1, earnType_1));
