@@ -63,7 +63,7 @@ public class HomeController : MonoBehaviour
     //achievement
     public GameObject achievementClaimDot;
     bool hasAchievementClaim;
-    float achievementClaimTimer = 3.0f;
+    float achievementClaimTimer = achievementClaimMaxTimer;
     const float achievementClaimMaxTimer = 3.0f;
     public Text achievementCount;
 
@@ -803,7 +803,7 @@ public class HomeController : MonoBehaviour
             }
             if (hasPos && pos[i] >= 0 && pos[i] <= songCount)
             {
-                SongObject songI = LoadSongById(pos[i]);
+                LoadSongById(pos[i]);
             }
         }
     }
