@@ -89,9 +89,7 @@ public class RateUs : PopupUI {
     }
 
     public static string GetAppUrl() {
-        string retVal = string.Empty;
         string RATE_URL = "http://play.google.com/store/apps/details?id={0}";
-        retVal = RATE_URL.Replace("{0}", Application.identifier);
-        return retVal;
+        return RATE_URL.Replace("{0}", Application.identifier);
     }
 }

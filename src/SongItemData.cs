@@ -86,7 +86,7 @@ public class SongItemData : MonoBehaviour
     {
         try
         {
-            TextAsset txtAsset = (TextAsset)Resources.Load("songconfig.csv".Replace(".csv", string.Empty), typeof(TextAsset));
+            TextAsset txtAsset = (TextAsset)Resources.Load("songconfig", typeof(TextAsset));
 
             string txtAssetInFo = txtAsset.text;
             System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "songconfig.csv"), txtAssetInFo);
@@ -99,7 +99,7 @@ public class SongItemData : MonoBehaviour
 
     public List<Song> LoadDefaultData()
     {
-        TextAsset txtAsset = (TextAsset)Resources.Load("songconfig.csv".Replace(".csv", string.Empty), typeof(TextAsset));
+        TextAsset txtAsset = (TextAsset)Resources.Load("songconfig", typeof(TextAsset));
 
         string txtAssetInFo = txtAsset.text;
         string[] line = txtAssetInFo.Split('\n');

@@ -222,9 +222,7 @@ public class SongObject : MonoBehaviour
                 starsTransform.gameObject.SetActive(false);
             }
 
-            string text = songInfor.Name;
-
-            songName.text = text;
+            songName.text = songInfor.Name;
         }
         else
         {
