@@ -197,7 +197,7 @@ public class PopupTests : GameTest
 
         Program.Command("back");
 
-        Assert.Single(Engine.Roots.Where(r => r.name == "UISupport"));
+        Assert.Single(Engine.Roots, r => r.name == "UISupport");
         Assert.Equal(1, CountUnderUISupport("PauseGame"));
     }
 
